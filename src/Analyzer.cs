@@ -1,0 +1,10 @@
+namespace Zenrolor.Basic
+{
+    /// <summary>
+    /// 解析器.
+    /// </summary>
+    class Analyzer
+    {
+       
+    }
+}
