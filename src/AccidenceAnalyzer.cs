@@ -147,8 +147,7 @@ namespace Zenrolor.Basic
         public bool Parse(string exp)
         {
             m_tokens.Clear();
-            // Throws on a null expression here, so the null guard further down never sees null.
-            if (exp.Trim() == "")
+            if (exp == null || exp.Trim() == "")
             {
                 return false;
             }
@@ -379,9 +378,8 @@ namespace Zenrolor.Basic
                             tokens.Clear();
                             return false;
                         }
-                        // Handles one stacked operator per step. When the new operator does not
-                        // bind tighter, only the top operator is moved to output, never a chain of
-                        // them.
+                        // Moves stacked operators to the output while the top is not "(" and the
+                        // new operator does not bind tighter, then pushes the new one.
                         if (operators.Count == 0)
                         {
                             operators.Push(new Operator(operatorType, currentOpt));
@@ -398,7 +396,10 @@ namespace Zenrolor.Basic
                             }
                             else
                             {
-                                tokens.Push(operators.Pop());
+                                while (operators.Count > 0 && operators.Peek().Type != OperatorType.LB && OperatorPriority(operatorType, operators.Peek().Type) <= 0)
+                                {
+                                    tokens.Push(operators.Pop());
+                                }
                                 operators.Push(new Operator(operatorType, currentOpt));
                             }
                         }

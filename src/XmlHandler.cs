@@ -332,9 +332,8 @@ namespace Zenrolor.Basic
         {
             if (node.Attributes[attributeName] != null)
             {
-                // On a failed parse TryParse sets the value to 0, not the default, so "abc" gives
-                // 0 while a missing attribute gives the default.
-                Int32.TryParse(node.Attributes[attributeName].Value, out defaultValue);
+                // A value that doesn't parse gives the default, as a missing attribute does.
+                return Int32.TryParse(node.Attributes[attributeName].Value, out int value) ? value : defaultValue;
             }
             return defaultValue;
         }
@@ -350,9 +349,9 @@ namespace Zenrolor.Basic
         {
             if (node.Attributes[attributeName] != null)
             {
-                // As above, an unparsable value gives false rather than the default; parsing
-                // accepts "True"/"false" in any case but not "1".
-                Boolean.TryParse(node.Attributes[attributeName].Value, out defaultValue);
+                // As above, an unparsable value gives the default; parsing accepts
+                // "True"/"false" in any case but not "1".
+                return Boolean.TryParse(node.Attributes[attributeName].Value, out bool value) ? value : defaultValue;
             }
             return defaultValue;
         }
