@@ -438,7 +438,7 @@ namespace Zenrolor.Basic
             else if (item.Driver.Replace(" ", "").ToLower() == "mysql")
             {
                 string connStr = "Persist Security Info=True;Password=" + item.Password + ";User ID=" + item.UserName + ";Initial Catalog=" + item.Database + ";Data Source=" + item.Server;
-                DbSession session = new DbSession(System.Data.SqlClient.SqlClientFactory.Instance, connStr);
+                DbSession session = new DbSession(MySql.Data.MySqlClient.MySqlClientFactory.Instance, connStr);
                 DbHelper helper = new DbHelper(session);
                 return helper;
             }
