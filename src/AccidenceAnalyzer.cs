@@ -212,7 +212,8 @@ namespace Zenrolor.Basic
                     currentOpd = currentOpd.Trim();
 
                     // Text before "(" is a function name. funcCnt counts open function calls so
-                    // that bare words inside them are treated as arguments.
+                    // that bare words inside them are treated as arguments. A function's "(" keeps
+                    // the name in its value, so Evaluate can tell it from a plain group.
                     if (currentOpt == "(")
                     {
                         if (currentOpd != "")
@@ -225,7 +226,7 @@ namespace Zenrolor.Basic
                             // returns FUNC for it, while the stored value keeps the bare name.
                             tokens.Push(new Operand(ConvertOperand(currentOpd + "("), currentOpd));//函数名
                         }
-                        operators.Push(new Operator(OperatorType.LB, "("));
+                        operators.Push(new Operator(OperatorType.LB, currentOpd + "("));
                     }
                     else if (currentOpt == ")")
                     {
@@ -407,6 +408,13 @@ namespace Zenrolor.Basic
                     // Trimming here means a leading space never hides a negative sign at position
                     // 0 on the next pass.
                     exp = exp.Substring(posOperator + 1).Trim();
+                    // An operator other than ")" at the end has no right operand.
+                    if (exp == "" && currentOpt != ")")
+                    {
+                        m_Message = "无效运算符:" + currentOpt;
+                        tokens.Clear();
+                        return false;
+                    }
                 }
             }
             // Any operators still stacked go to the output. A "(" left by an unbalanced input
@@ -437,6 +445,7 @@ namespace Zenrolor.Basic
         {
             if (this.m_tokens.Count == 0)
             {
+                isOk = false;
                 return null;
             }
 
@@ -459,10 +468,10 @@ namespace Zenrolor.Basic
                     switch (t)
                     {
                         case Zenrolor.Basic.OperatorType.LB:
-                            // A "(" starts an argument run only if a FUNC operand is on the stack.
-                            // Operands above the nearest FUNC are moved into funcParam, and the
-                            // stack order puts the last argument first.
-                            if (operands.Count > 0)
+                            // Only a function's "(", whose value holds the function name, starts an
+                            // argument run. Operands above the nearest FUNC are moved into
+                            // funcParam, and the stack order puts the last argument first.
+                            if (operands.Count > 0 && ((Operator)ts).Value != "(")
                             {
                                 funcParam.Clear();
                                 isFunc = false;
@@ -493,27 +502,29 @@ namespace Zenrolor.Basic
                             }
                             break;
                         case Zenrolor.Basic.OperatorType.RB:
-                            // Calls the callback only if arguments were gathered, so a
-                            // zero-argument call or a plain "(" group does nothing here. The
-                            // function name operand is consumed only when a callback exists.
-                            if (funcParam.Count > 0)//函数调用
+                            // Calls the callback after a function's "(", with an empty argument
+                            // list for a zero-argument call; a plain "(" group does nothing here.
+                            // The function name operand is consumed only when a callback exists.
+                            if (isFunc)//函数调用
                             {
+                                isFunc = false;
                                 if (this.OnCallBack != null)
                                 {
                                     object objValue;
                                     bool isFuncOk = false;
                                     objValue = this.OnCallBack(System.Convert.ToString(operands.Pop().Value), funcParam.ToArray(), ref isFuncOk);
                                     // Whatever the callback returns is pushed as a NUMBER operand.
-                                    // On failure no result is pushed and the final count check
-                                    // fails.
+                                    // On failure the evaluation fails, as it does on a failed
+                                    // type check in any operator case.
                                     if (isFuncOk)
                                     {
                                         operands.Push(new Operand(OperandType.NUMBER, objValue));
                                     }
+                                    else
+                                    {
+                                        return null;
+                                    }
                                 }
-                                // A failed type check in any operator case pushes nothing. The
-                                // operand count then falls short, and later pops or the final
-                                // count check fail.
                                 funcParam.Clear();
                             }
                             break;
@@ -528,7 +539,7 @@ namespace Zenrolor.Basic
                             }
                             else
                             {
-                                //异常.
+                                return null;//异常.
                             }
                             break;
                         case Zenrolor.Basic.OperatorType.PS:
@@ -539,7 +550,7 @@ namespace Zenrolor.Basic
                             }
                             else
                             {
-                                //异常
+                                return null;//异常
                             }
                             break;
                         case Zenrolor.Basic.OperatorType.NS:
@@ -550,7 +561,7 @@ namespace Zenrolor.Basic
                             }
                             else
                             {
-                                //异常
+                                return null;//异常
                             }
                             break;
                         case Zenrolor.Basic.OperatorType.MUL:
@@ -564,33 +575,32 @@ namespace Zenrolor.Basic
                             }
                             else
                             {
-                                //异常
+                                return null;//异常
                             }
                             break;
                         case Zenrolor.Basic.OperatorType.DIV:
                             opd0 = operands.Pop();
                             opd1 = operands.Pop();
-                            if (IsNumber(opd0.Value) && IsNumber(opd1.Value))
+                            // A zero divisor fails the evaluation, as a non-numeric operand does.
+                            if (IsNumber(opd0.Value) && IsNumber(opd1.Value) && ConvertToNumber(opd0.Value) != 0)
                             {
-                                // A zero divisor throws DivideByZeroException from decimal
-                                // division, and it is not caught here.
                                 operands.Push(new Operand(OperandType.NUMBER, (ConvertToNumber(opd1.Value) / ConvertToNumber(opd0.Value))));
                             }
                             else
                             {
-                                //异常
+                                return null;//异常
                             }
                             break;
                         case Zenrolor.Basic.OperatorType.MOD:
                             opd0 = operands.Pop();
                             opd1 = operands.Pop();
-                            if (IsNumber(opd0.Value) && IsNumber(opd1.Value))
+                            if (IsNumber(opd0.Value) && IsNumber(opd1.Value) && ConvertToNumber(opd0.Value) != 0)
                             {
                                 operands.Push(new Operand(OperandType.NUMBER, (ConvertToNumber(opd1.Value) % ConvertToNumber(opd0.Value))));
                             }
                             else
                             {
-                                //异常
+                                return null;//异常
                             }
                             break;
                         case Zenrolor.Basic.OperatorType.ADD:
@@ -602,7 +612,7 @@ namespace Zenrolor.Basic
                             }
                             else
                             {
-                                //异常
+                                return null;//异常
                             }
                             break;
                         case Zenrolor.Basic.OperatorType.SUB:
@@ -614,7 +624,7 @@ namespace Zenrolor.Basic
                             }
                             else
                             {
-                                //异常
+                                return null;//异常
                             }
                             break;
                         case Zenrolor.Basic.OperatorType.LT:
@@ -626,7 +636,7 @@ namespace Zenrolor.Basic
                             }
                             else
                             {
-                                //异常
+                                return null;//异常
                             }
                             break;
                         case Zenrolor.Basic.OperatorType.LE:
@@ -638,7 +648,7 @@ namespace Zenrolor.Basic
                             }
                             else
                             {
-                                //异常
+                                return null;//异常
                             }
                             break;
                         case Zenrolor.Basic.OperatorType.GT:
@@ -650,7 +660,7 @@ namespace Zenrolor.Basic
                             }
                             else
                             {
-                                //异常
+                                return null;//异常
                             }
                             break;
                         case Zenrolor.Basic.OperatorType.GE:
@@ -662,7 +672,7 @@ namespace Zenrolor.Basic
                             }
                             else
                             {
-                                //异常
+                                return null;//异常
                             }
                             break;
                         case Zenrolor.Basic.OperatorType.ET:
@@ -674,7 +684,7 @@ namespace Zenrolor.Basic
                             }
                             else
                             {
-                                //异常
+                                return null;//异常
                             }
                             break;
                         case Zenrolor.Basic.OperatorType.UT:
@@ -686,7 +696,7 @@ namespace Zenrolor.Basic
                             }
                             else
                             {
-                                //异常
+                                return null;//异常
                             }
                             break;
                         case Zenrolor.Basic.OperatorType.AND:
@@ -698,7 +708,7 @@ namespace Zenrolor.Basic
                             }
                             else
                             {
-                                //异常
+                                return null;//异常
                             }
                             break;
                         case Zenrolor.Basic.OperatorType.OR:
@@ -710,7 +720,7 @@ namespace Zenrolor.Basic
                             }
                             else
                             {
-                                //异常
+                                return null;//异常
                             }
                             break;
                         case Zenrolor.Basic.OperatorType.CA:
@@ -827,7 +837,8 @@ namespace Zenrolor.Basic
                         filter += ch;
                     }
                 }
-                else if ("()".Contains(ch))
+                // Brackets inside quotes are text, not grouping.
+                else if ("()".Contains(ch) && filter.IndexOfAny("\"'#".ToCharArray()) == -1)
                 {
                     if (ch == "(")
                     {
@@ -973,14 +984,12 @@ namespace Zenrolor.Basic
             switch (currentOpt)
             {
                 case "<":
-                    // Substring(pos, 2) throws when "<" or ">" is the last character of the
-                    // remaining text.
-                    if (currentExp.Substring(currentOptPos, 2) == "<=")
+                    if (currentExp.Substring(currentOptPos).StartsWith("<="))
                     {
                         adjustOptPos = currentOptPos + 1;
                         return "<=";
                     }
-                    if (currentExp.Substring(currentOptPos, 2) == "<>")
+                    if (currentExp.Substring(currentOptPos).StartsWith("<>"))
                     {
                         adjustOptPos = currentOptPos + 1;
                         return "<>";
@@ -991,7 +1000,7 @@ namespace Zenrolor.Basic
                         return "<";
                     }
                 case ">":
-                    if (currentExp.Substring(currentOptPos, 2) == ">=")
+                    if (currentExp.Substring(currentOptPos).StartsWith(">="))
                     {
                         adjustOptPos = currentOptPos + 1;
                         return ">=";
@@ -1099,9 +1108,12 @@ namespace Zenrolor.Basic
         /// <returns>数值型数值.</returns>
         private decimal ConvertToNumber(object value)
         {
-            // Throws FormatException for text such as "true", even though IsCanConvertToNumber
-            // accepts it. Comparing a Boolean-typed value works because Convert turns it into 1 or
-            // 0.
+            // Text such as "true", which IsCanConvertToNumber accepts, and Boolean values turn
+            // into 1 or 0.
+            if (IsBoolean(value))
+            {
+                value = Boolean.Parse(System.Convert.ToString(value));
+            }
             return System.Convert.ToDecimal(value);
         }
 

@@ -35,6 +35,7 @@ namespace Zenrolor.Basic.Tests
         {
             Assert.Equal(true, Evaluate(new AccidenceAnalyzer(), "1<2&3>2"));
             Assert.Equal(false, Evaluate(new AccidenceAnalyzer(), "1>=2|3<>3"));
+            Assert.Equal(true, Evaluate(new AccidenceAnalyzer(), "true&1"));
         }
 
         [Fact]
@@ -43,10 +44,12 @@ namespace Zenrolor.Basic.Tests
             AccidenceAnalyzer analyzer = new AccidenceAnalyzer();
             analyzer.OnCallBack += (string funcName, object[] param, ref bool isOk) =>
             {
-                isOk = funcName == "max";
-                return param.Max(p => decimal.Parse((string)p));
+                isOk = funcName == "max" || funcName == "ten";
+                return funcName == "ten" ? 10m : param.Max(p => System.Convert.ToDecimal(p));
             };
             Assert.Equal(2m, Evaluate(analyzer, "max(1,2)"));
+            Assert.Equal(4m, Evaluate(analyzer, "max((1+2),4)"));
+            Assert.Equal(11m, Evaluate(analyzer, "ten()+1"));
         }
 
         [Fact]
@@ -64,6 +67,25 @@ namespace Zenrolor.Basic.Tests
             Assert.Equal(6m, Evaluate(analyzer, "speed+1"));
             Assert.False(analyzer.Parse("rate+1"));
             Assert.Equal("解析操作数:rate失败", analyzer.Message);
+        }
+
+        [Theory]
+        [InlineData("a*2+1")]
+        [InlineData("1/0")]
+        [InlineData("5%0")]
+        public void ReportsAFailedEvaluation(string expression)
+        {
+            AccidenceAnalyzer analyzer = new AccidenceAnalyzer();
+            Assert.True(analyzer.Parse(expression));
+            bool isOk = true;
+            Assert.Null(analyzer.Evaluate(ref isOk));
+            Assert.False(isOk);
+        }
+
+        [Fact]
+        public void KeepsBracketsInQuotesAsText()
+        {
+            Assert.Equal("'a(b'", Evaluate(new AccidenceAnalyzer(), "'a(b'"));
         }
 
         [Fact]
