@@ -10,6 +10,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Data.Common;
 using System.Windows.Forms;
 using System.Threading;
 
@@ -180,7 +181,9 @@ namespace Zenrolor.Basic
                     {
                         TreeNode dataSourceItem = null;
                         int tableNode = 0;
-                        foreach (DataSourceItem sourceItem in _dataSources.Values)
+                        // A copy of the list is walked, so Add, Remove or Modify during the slow
+                        // rebuild doesn't break the enumeration.
+                        foreach (DataSourceItem sourceItem in new List<DataSourceItem>(_dataSources.Values))
                         {
                             dataSourceItem = new TreeNode();
                             dataSourceItem.Text = sourceItem.Name;
@@ -189,11 +192,21 @@ namespace Zenrolor.Basic
                             string DriverClass = sourceItem.DriverClass;
                             // The driver is loaded by reflection from the assembly and class names
                             // stored in the item, and a fresh driver and datasource object are
-                            // made for each source on each rebuild.
-                            ObjectHandle drvDriver = Activator.CreateInstance(DriverAssembly, DriverClass);
-                            IDatabaseDriver driver = drvDriver.Unwrap() as IDatabaseDriver;
-                            IDatasource dataSource = driver.CreateNewIDatasource(sourceItem.Server, sourceItem.UserName, sourceItem.Password);
-                            driver.PopulateDatabases(dataSource);
+                            // made for each source on each rebuild. A driver that fails to load or
+                            // a server that can't be reached leaves out this source only.
+                            IDatasource dataSource;
+                            try
+                            {
+                                ObjectHandle drvDriver = Activator.CreateInstance(DriverAssembly, DriverClass);
+                                IDatabaseDriver driver = drvDriver.Unwrap() as IDatabaseDriver;
+                                dataSource = driver.CreateNewIDatasource(sourceItem.Server, sourceItem.UserName, sourceItem.Password);
+                                driver.PopulateDatabases(dataSource);
+                            }
+                            catch (Exception e)
+                            {
+                                ICSharpCode.Core.LoggingService.Error("获取数据源" + sourceItem.Name + "失败：" + e.Message, e);
+                                continue;
+                            }
 
                             IDatabase db = null;
                             if (dataSource.Databases != null)
@@ -300,9 +313,9 @@ namespace Zenrolor.Basic
                 }
                 catch (Exception e)
                 {
-                    // Any failure ends the whole rebuild, whether in driver loading, connecting or
-                    // reading the schema. Sources already attached stay in the new root, later
-                    // ones are left out, and the error is only logged.
+                    // Any other failure, such as in reading the schema, ends the whole rebuild.
+                    // Sources already attached stay in the new root, later ones are left out, and
+                    // the error is only logged.
                     ICSharpCode.Core.LoggingService.Error("获取数据源列表失败：" + e.Message, e);
                 }
             }
@@ -418,11 +431,11 @@ namespace Zenrolor.Basic
         public DbHelper GetDbHelper(DataSourceItem item)
         {
             // Driver is compared after removing spaces and lowercasing, so "MS SQL Server" and
-            // "mssqlserver" both select SQL Server. Item values are concatenated into the
-            // connection string as they are, and only this branch adds ConnectionTimeout.
+            // "mssqlserver" both select SQL Server. The connection string builder quotes item
+            // values that hold ";" or "=", and only this branch adds ConnectionTimeout.
             if (item.Driver.Replace(" ", "").ToLower() == "mssqlserver")
             {
-                string connStr = "Persist Security Info=True;Password=" + item.Password + ";User ID=" + item.UserName + ";Initial Catalog=" + item.Database + ";Data Source=" + item.Server + ";Connection Timeout=" + item.ConnectionTimeout;
+                string connStr = new DbConnectionStringBuilder { { "Persist Security Info", "True" }, { "Password", item.Password }, { "User ID", item.UserName }, { "Initial Catalog", item.Database }, { "Data Source", item.Server }, { "Connection Timeout", item.ConnectionTimeout } }.ConnectionString;
                 DbSession session = new DbSession(System.Data.SqlClient.SqlClientFactory.Instance, connStr);
                 DbHelper helper = new DbHelper(session);
                 return helper;
@@ -430,14 +443,14 @@ namespace Zenrolor.Basic
             else if (item.Driver.Replace(" ", "").ToLower() == "oracle")
             {
                 // The Oracle string uses Server as the data source and leaves Database out.
-                string connStr = "Persist Security Info=True;Password=" + item.Password + ";User ID=" + item.UserName + ";Data Source=" + item.Server;
+                string connStr = new DbConnectionStringBuilder { { "Persist Security Info", "True" }, { "Password", item.Password }, { "User ID", item.UserName }, { "Data Source", item.Server } }.ConnectionString;
                 DbSession session = new DbSession(Oracle.DataAccess.Client.OracleClientFactory.Instance, connStr);
                 DbHelper helper = new DbHelper(session);
                 return helper;
             }
             else if (item.Driver.Replace(" ", "").ToLower() == "mysql")
             {
-                string connStr = "Persist Security Info=True;Password=" + item.Password + ";User ID=" + item.UserName + ";Initial Catalog=" + item.Database + ";Data Source=" + item.Server;
+                string connStr = new DbConnectionStringBuilder { { "Persist Security Info", "True" }, { "Password", item.Password }, { "User ID", item.UserName }, { "Initial Catalog", item.Database }, { "Data Source", item.Server } }.ConnectionString;
                 DbSession session = new DbSession(MySql.Data.MySqlClient.MySqlClientFactory.Instance, connStr);
                 DbHelper helper = new DbHelper(session);
                 return helper;
@@ -446,7 +459,7 @@ namespace Zenrolor.Basic
             {
                 // For Access, Server holds the database file path opened through the Jet OLE DB
                 // provider, and Database is not used.
-                string connStr = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + item.Server + ";User ID=" + item.UserName + ";Jet OLEDB:Database Password=" + item.Password;
+                string connStr = new DbConnectionStringBuilder { { "Provider", "Microsoft.Jet.OLEDB.4.0" }, { "Data Source", item.Server }, { "User ID", item.UserName }, { "Jet OLEDB:Database Password", item.Password } }.ConnectionString;
                 DbSession session = new DbSession(System.Data.OleDb.OleDbFactory.Instance, connStr);
                 DbHelper helper = new DbHelper(session);
                 return helper;
@@ -455,7 +468,7 @@ namespace Zenrolor.Basic
             {
                 // Any other Driver text falls back to the SQL Server client without a timeout
                 // setting, so a misspelt driver name still returns a SQL Server helper.
-                string connStr = "Persist Security Info=True;Password=" + item.Password + ";User ID=" + item.UserName + ";Initial Catalog=" + item.Database + ";Data Source=" + item.Server;
+                string connStr = new DbConnectionStringBuilder { { "Persist Security Info", "True" }, { "Password", item.Password }, { "User ID", item.UserName }, { "Initial Catalog", item.Database }, { "Data Source", item.Server } }.ConnectionString;
                 DbSession session = new DbSession(System.Data.SqlClient.SqlClientFactory.Instance, connStr);
                 DbHelper helper = new DbHelper(session);
                 return helper;

@@ -103,8 +103,8 @@ namespace Zenrolor.Basic
                     if (current != cultureName)
                     {
                         // An unknown name makes the CultureInfo constructor throw. The catch below
-                        // turns that into a silent no-op with nothing saved and no event, and it
-                        // also swallows exceptions from LanguageChanged handlers.
+                        // logs that and leaves the language unchanged with nothing saved and no
+                        // event; it also logs exceptions from LanguageChanged handlers.
                         CultureInfo info = new CultureInfo(cultureName);
                         Thread.CurrentThread.CurrentUICulture = info;
                         // Saved before the event fires, so handlers that read the property already
@@ -116,8 +116,9 @@ namespace Zenrolor.Basic
                         }
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    LoggingService.Error("设置语言失败：" + ex.Message, ex);
                 }
             }
         }

@@ -43,7 +43,8 @@ namespace Zenrolor.Basic
         /// 设置计算机当前日期和时间
         /// </summary>
         /// <param name="dt"></param>
-        public void Set(DateTime dt)
+        /// <returns>true:设置成功   false:设置失败</returns>
+        public bool Set(DateTime dt)
         {
             SystemTime time = new SystemTime();
 
@@ -56,7 +57,7 @@ namespace Zenrolor.Basic
             time.wSecond = (ushort)dt.Second;
             time.wMilliseconds = (ushort)dt.Millisecond;
 
-            SetLocalTime(ref time);
+            return SetLocalTime(ref time);
         }
 
         public static bool SetLocalTimeByStr(string timestr)
@@ -64,16 +65,16 @@ namespace Zenrolor.Basic
             bool b = false;
             SystemTime st = new SystemTime();
 
-            DateTime setTime = Convert.ToDateTime(timestr);
-            st.wYear = Convert.ToUInt16(setTime.Year);
-            st.wMonth = Convert.ToUInt16(setTime.Month);
-            st.wDay = Convert.ToUInt16(setTime.Day);
-            st.wHour = Convert.ToUInt16(setTime.Hour);
-            st.wMinute = Convert.ToUInt16(setTime.Minute);
-            st.wSecond = Convert.ToUInt16(setTime.Second);
-
             try
             {
+                DateTime setTime = Convert.ToDateTime(timestr);
+                st.wYear = Convert.ToUInt16(setTime.Year);
+                st.wMonth = Convert.ToUInt16(setTime.Month);
+                st.wDay = Convert.ToUInt16(setTime.Day);
+                st.wHour = Convert.ToUInt16(setTime.Hour);
+                st.wMinute = Convert.ToUInt16(setTime.Minute);
+                st.wSecond = Convert.ToUInt16(setTime.Second);
+
                 b = SetLocalTime(ref st);
             }
             catch (Exception ex)

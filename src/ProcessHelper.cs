@@ -19,7 +19,7 @@ namespace Zenrolor.Basic
             // 获取指定进程名的所有的进程  
             Process[] currentRunnings = Process.GetProcessesByName(current.ProcessName);
             // 检测指定的进程名是否已经在系统中运行  
-            if (currentRunnings.Length == 2)
+            if (currentRunnings.Length > 1)
             {
                 return true;
             }

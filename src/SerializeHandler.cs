@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Xml.Serialization;
 using System.IO;
 using System.Data;
+using System.Reflection;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Runtime.Serialization.Formatters.Soap;
 using ICSharpCode.Core;
@@ -18,33 +21,35 @@ namespace Zenrolor.Basic
         /// <param name="fileName">序列化文件路径</param>
         public static void Serialize<T>(T obj, string fileName)
         {            
-            lock (fileName)
+            lock (string.Intern(fileName))
             {
                 try
                 {
 
                     string directory = Path.GetDirectoryName(fileName);
-                    if (!Directory.Exists(directory))
+                    if (directory != "" && !Directory.Exists(directory))
                     {
                         Directory.CreateDirectory(directory);
                     }
 
                     BinaryFormatter bf = new BinaryFormatter();
-                    FileStream fs = new FileStream(fileName, FileMode.Create, FileAccess.Write);
-                    bf.Serialize(fs, obj);
-                    fs.Close();
+                    using (FileStream fs = new FileStream(fileName, FileMode.Create, FileAccess.Write))
+                    {
+                        bf.Serialize(fs, obj);
+                    }
                 }
                 catch (Exception ex)
                 {
                     LoggingService.Error(ex.Message);
                     LoggingService.Error(ex.StackTrace);
+                    throw;
                 }
             }
         }
 
         public static T Deserialize<T>(string fileName)
         {
-            lock (fileName)
+            lock (string.Intern(fileName))
             {
                 try
                 {
@@ -54,10 +59,11 @@ namespace Zenrolor.Basic
                         return default(T);
                     }
                     BinaryFormatter bf = new BinaryFormatter();
-                    FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read);
-                    T obj = (T)bf.Deserialize(fs);
-                    fs.Close();
-                    return obj;
+                    bf.Binder = new TypeBinder(typeof(T));
+                    using (FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read))
+                    {
+                        return (T)bf.Deserialize(fs);
+                    }
                 }
                 catch (Exception ex)
                 {
@@ -76,25 +82,27 @@ namespace Zenrolor.Basic
         /// <param name="fileName">序列化文件路径</param>
         public static void SerializeXml<T>(T obj, string fileName)
         {            
-            lock (fileName)
+            lock (string.Intern(fileName))
             {
                 try
                 {
                     string directory = Path.GetDirectoryName(fileName);
-                    if (!Directory.Exists(directory))
+                    if (directory != "" && !Directory.Exists(directory))
                     {
                         Directory.CreateDirectory(directory);
                     }
 
                     SoapFormatter bf = new SoapFormatter();
-                    FileStream fs = new FileStream(fileName, FileMode.Create, FileAccess.Write);
-                    bf.Serialize(fs, obj);
-                    fs.Close();
+                    using (FileStream fs = new FileStream(fileName, FileMode.Create, FileAccess.Write))
+                    {
+                        bf.Serialize(fs, obj);
+                    }
                 }
                 catch (Exception ex)
                 {
                     LoggingService.Error(ex.Message);
                     LoggingService.Error(ex.StackTrace);
+                    throw;
                 }
             }
             
@@ -102,7 +110,7 @@ namespace Zenrolor.Basic
 
         public static T DeserializeXml<T>(string fileName)
         {
-            lock (fileName)
+            lock (string.Intern(fileName))
             {
                 try
                 {
@@ -112,10 +120,11 @@ namespace Zenrolor.Basic
                         return default(T);
                     }
                     SoapFormatter bf = new SoapFormatter();
-                    FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read);
-                    T obj = (T)bf.Deserialize(fs);
-                    fs.Close();
-                    return obj;
+                    bf.Binder = new TypeBinder(typeof(T));
+                    using (FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read))
+                    {
+                        return (T)bf.Deserialize(fs);
+                    }
                 }
                 catch (Exception ex)
                 {
@@ -184,5 +193,59 @@ namespace Zenrolor.Basic
             }
         }
 
+        /// <summary>
+        /// Lets a binary or SOAP file build only the types that a T is made of: the types of this
+        /// library and of the application assemblies that T names, simple values, enums, and arrays
+        /// and generic collections of these. Any other type in the file stops the read.
+        /// </summary>
+        private class TypeBinder : SerializationBinder
+        {
+            private readonly List<Assembly> assemblies = new List<Assembly> { typeof(SerializeHandler).Assembly };
+
+            public TypeBinder(Type type)
+            {
+                AddAssemblies(type);
+            }
+
+            private void AddAssemblies(Type type)
+            {
+                if (type.Assembly != typeof(object).Assembly && !type.Assembly.GlobalAssemblyCache)
+                {
+                    assemblies.Add(type.Assembly);
+                }
+                if (type.HasElementType)
+                {
+                    AddAssemblies(type.GetElementType());
+                }
+                foreach (Type argument in type.GetGenericArguments())
+                {
+                    AddAssemblies(argument);
+                }
+            }
+
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(typeName + ", " + assemblyName);
+                if (type == null || !IsAllowed(type))
+                {
+                    throw new SerializationException(string.Format("序列化文件中的类型{0}不允许读取!", typeName));
+                }
+                return type;
+            }
+
+            private bool IsAllowed(Type type)
+            {
+                if (type.HasElementType)
+                {
+                    return IsAllowed(type.GetElementType());
+                }
+                if (!Array.TrueForAll(type.GetGenericArguments(), IsAllowed))
+                {
+                    return false;
+                }
+                return type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal) || type == typeof(DateTime)
+                    || (type.IsGenericType && type.Namespace == "System.Collections.Generic") || assemblies.Contains(type.Assembly);
+            }
+        }
     }
 }

@@ -4,8 +4,9 @@ using System.Timers;
 namespace Zenrolor.Basic
 {
     /// <summary>
-    /// Only the timer is excluded from serialization, so a deserialized Variable has no timer until
-    /// Start is called, and Stop before then throws and is swallowed.
+    /// The timer, the run flag and the Refresh subscribers are excluded from serialization, so a
+    /// deserialized Variable is stopped and has no subscribers and no timer until Start is called,
+    /// and Stop before then throws and is swallowed.
     /// </summary>
     [Serializable]
     public class Variable
@@ -16,6 +17,7 @@ namespace Zenrolor.Basic
         /// Raised from the System.Timers pool thread when started by Start, so a Form handler must
         /// marshal to the UI thread before touching controls.
         /// </summary>
+        [field: NonSerialized]
         public event RefreshControlValue Refresh;
 
         
@@ -41,6 +43,7 @@ namespace Zenrolor.Basic
         private System.Timers.Timer mTimer;/*变量计时器*/
         private string _sVbs;/*用户的VBS脚本*/
 
+        [NonSerialized]
         private bool _isRun = false;/*记录计时器是否在运行*/
         public string sExpress1
         {

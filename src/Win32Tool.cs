@@ -6,13 +6,13 @@ namespace Zenrolor.Basic
     public class Win32Tool
     {
         /// <summary>
-        /// Both calls read and write INI files through the Windows API; on Windows the return value
-        /// is a 32-bit count.
+        /// Both calls read and write INI files through the Windows API, whose return values are 32
+        /// bits wide: non-zero for a successful write, and the count of characters read.
         /// </summary>
         [DllImport("kernel32")]
-        public static extern long WritePrivateProfileString(string section, string key, string val, string filePath);
+        public static extern int WritePrivateProfileString(string section, string key, string val, string filePath);
 
         [DllImport("kernel32")]
-        public static extern long GetPrivateProfileString(string section, string key, string def, System.Text.StringBuilder retVal, int size, string filePath);
+        public static extern int GetPrivateProfileString(string section, string key, string def, System.Text.StringBuilder retVal, int size, string filePath);
     }
 }

@@ -120,7 +120,7 @@ static void ini_find(const char *text, const char *section, const char *key, ini
 
 /* Adds or replaces key=value in the section, creating the file and the section as needed.
    Returns nonzero on success. Deleting (a NULL key or value) is not called by the library. */
-long WritePrivateProfileString(const char *section, const char *key, const char *value, const char *path)
+int WritePrivateProfileString(const char *section, const char *key, const char *value, const char *path)
 {
     char *text;
     FILE *f;
@@ -174,7 +174,7 @@ long WritePrivateProfileString(const char *section, const char *key, const char 
 
 /* Copies the value, or the default when the file, section or key is missing, into buffer and
    returns the number of characters copied, not counting the terminating null. */
-long GetPrivateProfileString(const char *section, const char *key, const char *def, char *buffer, int size, const char *path)
+unsigned int GetPrivateProfileString(const char *section, const char *key, const char *def, char *buffer, int size, const char *path)
 {
     const char *value = def ? def : "";
     const char *value_end = value + strlen(value);

@@ -13,6 +13,8 @@ namespace Zenrolor.Basic.Tests
             {
                 DeviceManage device = new DeviceManage { DeviceName = "PLC1", ComPort = "COM3" };
                 device.AllVarList.Add(new Variable { Name = "Temperature", Maxvalue = 100 });
+                int refreshed = 0;
+                device.AllVarList[0].Refresh += sender => refreshed++;
                 string file = folder.File("devices/PLC1.dat");
                 SerializeHandler.Serialize(device, file);
                 DeviceManage read = SerializeHandler.Deserialize<DeviceManage>(file);
@@ -20,6 +22,11 @@ namespace Zenrolor.Basic.Tests
                 Assert.Equal("Temperature", read.AllVarList[0].Name);
                 Assert.Equal(100f, read.AllVarList[0].Maxvalue);
                 Assert.Null(SerializeHandler.Deserialize<DeviceManage>(folder.File("missing.dat")));
+
+                // A file holding a type that a device isn't made of is not read.
+                device.AllVarList[0].Value = new System.Version(1, 2);
+                SerializeHandler.Serialize(device, file);
+                Assert.Null(SerializeHandler.Deserialize<DeviceManage>(file));
             }
         }
 
