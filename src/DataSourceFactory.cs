@@ -179,17 +179,15 @@ namespace Zenrolor.Basic
 
                     if (_dataSources != null)
                     {
-                        TreeNode dataSourceItem = null;
-                        int tableNode = 0;
+                        TreeNode dataSourceNode = null;
+                        int sourceCount = 0;
                         // A copy of the list is walked, so Add, Remove or Modify during the slow
                         // rebuild doesn't break the enumeration.
                         foreach (DataSourceItem sourceItem in new List<DataSourceItem>(_dataSources.Values))
                         {
-                            dataSourceItem = new TreeNode();
-                            dataSourceItem.Text = sourceItem.Name;
-                            dataSourceItem.ToolTipText = sourceItem.Driver;
-                            string DriverAssembly = sourceItem.DriverAssembly;
-                            string DriverClass = sourceItem.DriverClass;
+                            dataSourceNode = new TreeNode();
+                            dataSourceNode.Text = sourceItem.Name;
+                            dataSourceNode.ToolTipText = sourceItem.Driver;
                             // The driver is loaded by reflection from the assembly and class names
                             // stored in the item, and a fresh driver and datasource object are
                             // made for each source on each rebuild. A driver that fails to load or
@@ -197,8 +195,8 @@ namespace Zenrolor.Basic
                             IDatasource dataSource;
                             try
                             {
-                                ObjectHandle drvDriver = Activator.CreateInstance(DriverAssembly, DriverClass);
-                                IDatabaseDriver driver = drvDriver.Unwrap() as IDatabaseDriver;
+                                ObjectHandle driverHandle = Activator.CreateInstance(sourceItem.DriverAssembly, sourceItem.DriverClass);
+                                IDatabaseDriver driver = driverHandle.Unwrap() as IDatabaseDriver;
                                 dataSource = driver.CreateNewIDatasource(sourceItem.Server, sourceItem.UserName, sourceItem.Password);
                                 driver.PopulateDatabases(dataSource);
                             }
@@ -235,28 +233,28 @@ namespace Zenrolor.Basic
                                     // one child per column for tables and views.
                                     TreeNode tableTreeNode = new TreeNode();
                                     tableTreeNode.Text = "数据表";
-                                    TreeNode tableColumn = null;
+                                    TreeNode tableNode = null;
                                     foreach (ITable table in db.Tables)
                                     {
-                                        tableColumn = new TreeNode();
-                                        tableColumn.Text = table.TableName;
+                                        tableNode = new TreeNode();
+                                        tableNode.Text = table.TableName;
 
                                         TreeNode childColumn = null;
                                         foreach (IColumn column in table.Items)
                                         {
                                             childColumn = new TreeNode();
                                             childColumn.Text = column.Name;
-                                            tableColumn.Nodes.Add(childColumn);
+                                            tableNode.Nodes.Add(childColumn);
                                         }
 
-                                        tableTreeNode.Nodes.Add(tableColumn);
+                                        tableTreeNode.Nodes.Add(tableNode);
                                     }
                                     #endregion
 
                                     #region 视图
                                     TreeNode viewTreeNode = new TreeNode();
                                     viewTreeNode.Text = "数据视图";
-                                    TreeNode viewColumn = null;
+                                    TreeNode viewNode = null;
                                     // Views and procedures may be null or empty; the group nodes
                                     // are added anyway, empty in that case. Tables are read
                                     // without this check.
@@ -264,17 +262,17 @@ namespace Zenrolor.Basic
                                     {
                                         foreach (IView view in db.Views)
                                         {
-                                            viewColumn = new TreeNode();
-                                            viewColumn.Text = view.Name;
+                                            viewNode = new TreeNode();
+                                            viewNode.Text = view.Name;
                                             TreeNode childColumn = null;
                                             foreach (IColumn item in view.Items)
                                             {
                                                 childColumn = new TreeNode();
                                                 childColumn.Text = item.Name;
-                                                viewColumn.Nodes.Add(childColumn);
+                                                viewNode.Nodes.Add(childColumn);
                                             }
                                             
-                                            viewTreeNode.Nodes.Add(viewColumn);
+                                            viewTreeNode.Nodes.Add(viewNode);
                                         }
                                     }
                                     #endregion
@@ -283,31 +281,31 @@ namespace Zenrolor.Basic
                                     #region 存储过程
                                     TreeNode prcTreeNode = new TreeNode();
                                     prcTreeNode.Text = "存储过程";
-                                    TreeNode prcColumn = null;
+                                    TreeNode prcNode = null;
                                     if (db.Procedures != null && db.Procedures.Count > 0)
                                     {
                                         foreach (IProcedure prc in db.Procedures)
                                         {
-                                            prcColumn = new TreeNode();
-                                            prcColumn.Text = prc.Name;
-                                            prcTreeNode.Nodes.Add(prcColumn);
+                                            prcNode = new TreeNode();
+                                            prcNode.Text = prc.Name;
+                                            prcTreeNode.Nodes.Add(prcNode);
                                         }
                                     }
                                     #endregion
 
-                                    dataSourceItem.Nodes.Add(tableTreeNode);
-                                    dataSourceItem.Nodes.Add(viewTreeNode);
-                                    dataSourceItem.Nodes.Add(prcTreeNode);
+                                    dataSourceNode.Nodes.Add(tableTreeNode);
+                                    dataSourceNode.Nodes.Add(viewTreeNode);
+                                    dataSourceNode.Nodes.Add(prcTreeNode);
                                 }
                             }
-                            tableNode++;
-                            if (tableNode > _dataSources.Values.Count)
+                            sourceCount++;
+                            if (sourceCount > _dataSources.Values.Count)
                             {
                                 break;
                             }
                             // A source node is attached only after all its children are built, so
                             // a partly built source never appears in the tree.
-                            root.Nodes.Add(dataSourceItem);
+                            root.Nodes.Add(dataSourceNode);
                         }
                     }
                 }
@@ -437,23 +435,20 @@ namespace Zenrolor.Basic
             {
                 string connStr = new DbConnectionStringBuilder { { "Persist Security Info", "True" }, { "Password", item.Password }, { "User ID", item.UserName }, { "Initial Catalog", item.Database }, { "Data Source", item.Server }, { "Connection Timeout", item.ConnectionTimeout } }.ConnectionString;
                 DbSession session = new DbSession(System.Data.SqlClient.SqlClientFactory.Instance, connStr);
-                DbHelper helper = new DbHelper(session);
-                return helper;
+                return new DbHelper(session);
             }
             else if (item.Driver.Replace(" ", "").ToLower() == "oracle")
             {
                 // The Oracle string uses Server as the data source and leaves Database out.
                 string connStr = new DbConnectionStringBuilder { { "Persist Security Info", "True" }, { "Password", item.Password }, { "User ID", item.UserName }, { "Data Source", item.Server } }.ConnectionString;
                 DbSession session = new DbSession(Oracle.DataAccess.Client.OracleClientFactory.Instance, connStr);
-                DbHelper helper = new DbHelper(session);
-                return helper;
+                return new DbHelper(session);
             }
             else if (item.Driver.Replace(" ", "").ToLower() == "mysql")
             {
                 string connStr = new DbConnectionStringBuilder { { "Persist Security Info", "True" }, { "Password", item.Password }, { "User ID", item.UserName }, { "Initial Catalog", item.Database }, { "Data Source", item.Server } }.ConnectionString;
                 DbSession session = new DbSession(MySql.Data.MySqlClient.MySqlClientFactory.Instance, connStr);
-                DbHelper helper = new DbHelper(session);
-                return helper;
+                return new DbHelper(session);
             }
             else if (item.Driver.Replace(" ", "").ToLower() == "access")
             {
@@ -461,8 +456,7 @@ namespace Zenrolor.Basic
                 // provider, and Database is not used.
                 string connStr = new DbConnectionStringBuilder { { "Provider", "Microsoft.Jet.OLEDB.4.0" }, { "Data Source", item.Server }, { "User ID", item.UserName }, { "Jet OLEDB:Database Password", item.Password } }.ConnectionString;
                 DbSession session = new DbSession(System.Data.OleDb.OleDbFactory.Instance, connStr);
-                DbHelper helper = new DbHelper(session);
-                return helper;
+                return new DbHelper(session);
             }
             else
             {
@@ -470,8 +464,7 @@ namespace Zenrolor.Basic
                 // setting, so a misspelt driver name still returns a SQL Server helper.
                 string connStr = new DbConnectionStringBuilder { { "Persist Security Info", "True" }, { "Password", item.Password }, { "User ID", item.UserName }, { "Initial Catalog", item.Database }, { "Data Source", item.Server } }.ConnectionString;
                 DbSession session = new DbSession(System.Data.SqlClient.SqlClientFactory.Instance, connStr);
-                DbHelper helper = new DbHelper(session);
-                return helper;
+                return new DbHelper(session);
             }
         }
 
