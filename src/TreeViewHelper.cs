@@ -97,7 +97,7 @@ namespace Zenrolor.Basic
             doc.XmlResolver = null;
             doc.Load(filePath);
             XmlElement root = doc.DocumentElement;
-            List<TreeNode> root1 = new List<TreeNode>();
+            List<TreeNode> rootNodes = new List<TreeNode>();
             if (root.HasChildNodes)
             {
                 foreach (XmlNode node in root.ChildNodes)
@@ -112,12 +112,12 @@ namespace Zenrolor.Basic
                     tn.ImageIndex = Convert.ToInt32(node.Attributes["ImageIndex"].Value);
                     tn.SelectedImageIndex = Convert.ToInt32(node.Attributes["SelectedImageIndex"].Value);
                     ToTreeNode(node, tn);
-                    root1.Add(tn);
+                    rootNodes.Add(tn);
                 }
             }
             // Roots are collected first and added in one AddRange, so the control is updated in a
             // single step rather than once per root.
-            tv.Nodes.AddRange(root1.ToArray());
+            tv.Nodes.AddRange(rootNodes.ToArray());
             tv.ExpandAll();
         }
 
@@ -177,7 +177,7 @@ namespace Zenrolor.Basic
                 // never returns null.
                 if (nodeName != null && nodeArray.Length > 0)
                 {
-                    return nodeArray[0] as TreeNode;
+                    return nodeArray[0];
                 }
             }
             return null;

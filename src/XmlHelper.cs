@@ -77,7 +77,7 @@ namespace Zenrolor.Basic
         /// <returns>XML节点泛型集合</returns>
         public static List<XmlNode> ConvertListFromNodeList(XmlNodeList nodeList)
         {
-            List<XmlNode> list = new List<XmlNode>(); ;
+            List<XmlNode> list = new List<XmlNode>();
             foreach (XmlNode item in nodeList)
             {
                 list.Add(item);
@@ -114,7 +114,7 @@ namespace Zenrolor.Basic
         public static object GetPropertyValue(object[] comps, string propertyName)
         {
             object propertyValue = string.Empty;
-            bool flag = true;
+            bool isFirst = true;
             foreach (object comp in comps)
             {
                 // Looked up on each runtime type, so mixed component types work as long as each
@@ -125,10 +125,10 @@ namespace Zenrolor.Basic
                     propertyValue = string.Empty;
                     break;
                 }
-                if (flag)
+                if (isFirst)
                 {
                     propertyValue = info.GetValue(comp, null);
-                    flag = false;
+                    isFirst = false;
                 }
                 else if (!object.Equals(propertyValue, info.GetValue(comp, null)))
                 {
