@@ -10,7 +10,7 @@ namespace Zenrolor.Basic
 {
     public class RunSchema
     {
-        private static RunSchema _this;
+        private static RunSchema _instance;
 
         private string _projectPath = string.Empty;
         private string _eventConfigPath = string.Empty;
@@ -60,8 +60,8 @@ namespace Zenrolor.Basic
         {
             get
             {
-                if (_this == null) _this = new RunSchema();
-                return _this;
+                if (_instance == null) _instance = new RunSchema();
+                return _instance;
             }
         }
 
@@ -89,8 +89,8 @@ namespace Zenrolor.Basic
         public bool Exists()
         {
             string path = FilePath();
-            string hppath = Path.Combine(_eventConfigPath, _runSchemaFilePath);
-            if (File.Exists(path) || File.Exists(hppath))
+            string eventConfigFilePath = Path.Combine(_eventConfigPath, _runSchemaFilePath);
+            if (File.Exists(path) || File.Exists(eventConfigFilePath))
             {
                 return true;
             }
