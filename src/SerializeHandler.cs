@@ -92,10 +92,10 @@ namespace Zenrolor.Basic
                         Directory.CreateDirectory(directory);
                     }
 
-                    SoapFormatter bf = new SoapFormatter();
+                    SoapFormatter sf = new SoapFormatter();
                     using (FileStream fs = new FileStream(fileName, FileMode.Create, FileAccess.Write))
                     {
-                        bf.Serialize(fs, obj);
+                        sf.Serialize(fs, obj);
                     }
                 }
                 catch (Exception ex)
@@ -119,11 +119,11 @@ namespace Zenrolor.Basic
                         LoggingService.Debug(string.Format("序列化文件{0}不存在!", fileName));
                         return default(T);
                     }
-                    SoapFormatter bf = new SoapFormatter();
-                    bf.Binder = new TypeBinder(typeof(T));
+                    SoapFormatter sf = new SoapFormatter();
+                    sf.Binder = new TypeBinder(typeof(T));
                     using (FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read))
                     {
-                        return (T)bf.Deserialize(fs);
+                        return (T)sf.Deserialize(fs);
                     }
                 }
                 catch (Exception ex)
@@ -183,9 +183,7 @@ namespace Zenrolor.Basic
 
                 XmlSerializer xmlSerializer = new XmlSerializer(typeof(T));
 
-                T t = (T)xmlSerializer.Deserialize(sr);
-
-                return t;
+                return (T)xmlSerializer.Deserialize(sr);
             }
             else
             {
