@@ -455,7 +455,7 @@ namespace Zenrolor.Basic
             Stack<Operand> operands = new Stack<Operand>();
             Stack<Object> funcParam = new Stack<Object>();
 
-            Operand opd0, opd1, opd2;
+            Operand opd0, opd1;
             foreach (Object ts in m_tokens)
             {
                 if (ts is Operand)

@@ -33,8 +33,7 @@ namespace Zenrolor.Basic
             {
                 // ResourceService looks the key up in the current UI culture, and
                 // StringParser.Parse then expands any ${...} tags in the text.
-                string str = StringParser.Parse(ICSharpCode.Core.ResourceService.GetString(@"Zenrolor_Dialog_Caption"));
-                return str;
+                return StringParser.Parse(ICSharpCode.Core.ResourceService.GetString(@"Zenrolor_Dialog_Caption"));
             }
         }
 
@@ -45,8 +44,7 @@ namespace Zenrolor.Basic
         {
             get
             {
-                string str = StringParser.Parse(ICSharpCode.Core.ResourceService.GetString(@"Zenrolor_Dialog_WarnCaption"));
-                return str;
+                return StringParser.Parse(ICSharpCode.Core.ResourceService.GetString(@"Zenrolor_Dialog_WarnCaption"));
             }
         }
 
@@ -57,8 +55,7 @@ namespace Zenrolor.Basic
         {
             get
             {
-                string str = StringParser.Parse(ICSharpCode.Core.ResourceService.GetString(@"Zenrolor_Dialog_ErrorCaption"));
-                return str;
+                return StringParser.Parse(ICSharpCode.Core.ResourceService.GetString(@"Zenrolor_Dialog_ErrorCaption"));
             }
         }
 
@@ -69,8 +66,7 @@ namespace Zenrolor.Basic
         {
             get
             {
-                string str = StringParser.Parse(ICSharpCode.Core.ResourceService.GetString(@"Zenrolor_Msg_DataBaseConnect_Error"));
-                return str;
+                return StringParser.Parse(ICSharpCode.Core.ResourceService.GetString(@"Zenrolor_Msg_DataBaseConnect_Error"));
             }
         }
 
@@ -81,8 +77,7 @@ namespace Zenrolor.Basic
         {
             get
             {
-                string str = StringParser.Parse(ICSharpCode.Core.ResourceService.GetString(@"Zenrolor_Msg_PleaseSelect_Text"));
-                return str;
+                return StringParser.Parse(ICSharpCode.Core.ResourceService.GetString(@"Zenrolor_Msg_PleaseSelect_Text"));
             }
         }
 
