@@ -239,8 +239,7 @@ namespace Zenrolor.Basic
                         // A new Random per tick is seeded from the clock, so ticks close together
                         // can give the same number. Next needs a non-negative bound, so a Maxvalue
                         // below 0 throws.
-                        Random ran = new Random();
-                        Value = ran.Next(Convert.ToInt32(Maxvalue));
+                        Value = new Random().Next(Convert.ToInt32(Maxvalue));
                         Valuetype = TypeCode.UInt32;
                         break;
                     // The value is left alone; only its type is set, so it can be written from

@@ -134,8 +134,7 @@ namespace Zenrolor.Basic
                         {
                             obj.ParentName = xn.ParentNode.Attributes["name"].Value;
                         }
-                        XmlNodeList xnList = xn.ChildNodes;
-                        foreach (XmlNode node in xnList)
+                        foreach (XmlNode node in xn.ChildNodes)
                         {
                             if (node.Name == "Property")
                             {
